@@ -20,19 +20,19 @@ namespace BFTR
                 Console.WriteLine("Settings exists");
                 XDocument doc = XDocument.Load(comparePath);
                 // Element returns null for a missing tag, so a settings file without these tags
-                // throws here.
-                string username = doc.Root.Element("utorrent").Element("username").Value; //Stores the username from the xml
-                string password = doc.Root.Element("utorrent").Element("password").Value; //Stores the password from the xml
-                string webuaddress = doc.Root.Element("utorrent").Element("address").Value; //Stores the uTorrent web ui address
+                // leaves their values null for the check below.
+                string username = doc.Root.Element("utorrent").Element("username")?.Value; //Stores the username from the xml
+                string password = doc.Root.Element("utorrent").Element("password")?.Value; //Stores the password from the xml
+                string webuaddress = doc.Root.Element("utorrent").Element("address")?.Value; //Stores the uTorrent web ui address
 
                 // new Uri throws UriFormatException when the address is not an absolute URI, so a
                 // malformed address stops the program here rather than reaching the bail-out
-                // branch below.
-                Uri webuaddress1 = new Uri(webuaddress);
-                Uri webuaddress2 = new Uri(webuaddress);
+                // branch below; a missing or empty one is left null for it.
+                Uri webuaddress1 = string.IsNullOrEmpty(webuaddress) ? null : new Uri(webuaddress);
+                Uri webuaddress2 = string.IsNullOrEmpty(webuaddress) ? null : new Uri(webuaddress);
 
                 //IF USERNAME AND PASSWORD ARE POPULATED CHECK TORRENTS
-                if (password != null && username != null && webuaddress1 != null)
+                if (!string.IsNullOrEmpty(password) && !string.IsNullOrEmpty(username) && webuaddress1 != null)
                 {
                     // The fourth argument is the poll interval in milliseconds, so 1000000 is
                     // about 16.7 minutes between refreshes.
