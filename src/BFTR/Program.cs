@@ -29,7 +29,6 @@ namespace BFTR
                 // malformed address stops the program here rather than reaching the bail-out
                 // branch below; a missing or empty one is left null for it.
                 Uri webuaddress1 = string.IsNullOrEmpty(webuaddress) ? null : new Uri(webuaddress);
-                Uri webuaddress2 = string.IsNullOrEmpty(webuaddress) ? null : new Uri(webuaddress);
 
                 //IF USERNAME AND PASSWORD ARE POPULATED CHECK TORRENTS
                 if (!string.IsNullOrEmpty(password) && !string.IsNullOrEmpty(username) && webuaddress1 != null)

@@ -28,7 +28,6 @@ namespace UFTR
                     string uPassword = (string)root.Element("utorrent").Element("password");
                     string uAddress = (string)root.Element("utorrent").Element("address");
                     Uri address = new Uri(uAddress);
-                    Uri baseUrl = new Uri(uAddress);
 
                     UTorrentClient client = new UTorrentClient(address, uUsername, uPassword, 1000000);
                     foreach (Torrent torrent in client.Torrents)
