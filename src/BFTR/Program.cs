@@ -28,14 +28,14 @@ namespace BFTR
                 // new Uri throws UriFormatException when the address is not an absolute URI, so a
                 // malformed address stops the program here rather than reaching the bail-out
                 // branch below; a missing or empty one is left null for it.
-                Uri webuaddress1 = string.IsNullOrEmpty(webuaddress) ? null : new Uri(webuaddress);
+                Uri webuiUri = string.IsNullOrEmpty(webuaddress) ? null : new Uri(webuaddress);
 
                 //IF USERNAME AND PASSWORD ARE POPULATED CHECK TORRENTS
-                if (!string.IsNullOrEmpty(password) && !string.IsNullOrEmpty(username) && webuaddress1 != null)
+                if (!string.IsNullOrEmpty(password) && !string.IsNullOrEmpty(username) && webuiUri != null)
                 {
                     // The fourth argument is the poll interval in milliseconds, so 1000000 is
                     // about 16.7 minutes between refreshes.
-                    var client = new UTorrentAPI.UTorrentClient(webuaddress1, username, password, 1000000);         //HOST LOCATION, USERNAME, PASSWORD, POLL INTERVAL MILLISECONDS
+                    var client = new UTorrentAPI.UTorrentClient(webuiUri, username, password, 1000000);         //HOST LOCATION, USERNAME, PASSWORD, POLL INTERVAL MILLISECONDS
                     foreach (UTorrentAPI.Torrent tor in client.Torrents)
                     {
                         Console.WriteLine(tor.Name);
